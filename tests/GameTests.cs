@@ -71,7 +71,7 @@ public class GameTests
         Run("load TraningAccuracy", "wait 0.1");
         Assert.Same(manager, Engine.All().OfType<Manager>().Single());
         Run("esc");
-        Assert.True(Shown("quickMenu"));
+        Assert.True(Shown("quickMenu") && Count("sound: clickAudio") == 1);
         Run("esc");
         Assert.False(Shown("quickMenu"));
         Run("esc", "call Manager.GoToZone TraningZone");
