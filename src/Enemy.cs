@@ -152,9 +152,10 @@ public class Enemy : MonoBehaviour
         if (dexterity > 0)
         {
             // Each dexterity point shortens the gap between enemy attacks by 0.15 s; dexterity 10
-            // gives 1.5, so waits fall to 1 to 2.5 s.
+            // gives 1.5, so waits fall to 1 to 2.5 s. Only the first 16 points count, so the
+            // shortest wait stays 0.1 s.
             waitingAttack = 0;
-            for (int i = 0; i < dexterity; i++)
+            for (int i = 0; i < dexterity && i < 16; i++)
             {
                 waitingAttack += 0.15f;
             }
