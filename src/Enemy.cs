@@ -436,7 +436,7 @@ public class Enemy : MonoBehaviour
         if(takeCrit) manager.PlaySound(manager.hit2Audio);
         else manager.PlaySound(manager.hit1Audio);
 
-        GameObject textDamageObj = Instantiate(damageText.gameObject, playerTransform.position, Quaternion.identity);
+        GameObject textDamageObj = Instantiate(damageText, playerTransform.position, Quaternion.identity);
         textDamageObj.GetComponent<DamageText>().SetTextDamage(damage, takeCrit);
 
         if (manager.health <= 0)
@@ -459,7 +459,7 @@ public class Enemy : MonoBehaviour
         if (takeCrit) manager.PlaySound(manager.fartAudio);
         else manager.PlaySound(manager.hit1Audio);
 
-        GameObject textDamageObj = Instantiate(damageText.gameObject, transform.position, Quaternion.identity);
+        GameObject textDamageObj = Instantiate(damageText, transform.position, Quaternion.identity);
         textDamageObj.GetComponent<DamageText>().SetTextDamage((int)currentTakeDamage, takeCrit);
 
         if (health <= 0)

@@ -67,7 +67,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
         internal bool live => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.live);
 
