@@ -90,11 +90,7 @@ public class Manager : MonoBehaviour
 
 	public int needExp_str = 100;
 
-	[Header("TraningStats info")]
-
 	public int numbersOfClick_str;
-
-	[Header("TraningStats info")]
 
 	public int necessaryIteracion_str;
 
