@@ -416,7 +416,7 @@ public class Enemy : MonoBehaviour
     //Игрок получил урон
     public void PlayerTakeDamage()
     {
-        // Range.Range with int bounds excludes the upper one, hence the + 1 so maxDamage can be
+        // Random.Range with int bounds excludes the upper one, hence the + 1 so maxDamage can be
         // rolled.
         int damage = Random.Range((int)minDamage, (int)maxDamage + 1);
         int crit = Random.Range(1, 101);
