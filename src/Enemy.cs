@@ -51,7 +51,7 @@ public class Enemy : MonoBehaviour
 
     private float maxHealth = 15f;
     private float maxPunchValue = 20f;
-    private float resisistValue = 2f;
+    private float resistValue = 2f;
 
     private float minDamage = 1f;
     private float maxDamage = 2f;
@@ -189,7 +189,7 @@ public class Enemy : MonoBehaviour
         {
             // The charge bar drains at 2 per second, so clicks must come faster than the drain to
             // reach 20.
-            currentPunchValue -= Time.deltaTime * resisistValue;
+            currentPunchValue -= Time.deltaTime * resistValue;
             currentPunchValue = Mathf.Max(currentPunchValue, 0);
 
             if (Input.GetMouseButtonDown(0))
